@@ -39,7 +39,22 @@ public class Fadein : MonoBehaviour
 		gameObject.SetActive(false);
 	}
 
+	// Fades the overlay back to opaque, the mirror of FadeToClear.
+
 	public void FadeToBlack ()
 	{
+		StopAllCoroutines();
+		StartCoroutine(FadeToOpaque());
+
+		IEnumerator FadeToOpaque ()
+		{
+			while (gameObject.GetComponent<Renderer>().material.color.a < 1)
+			{
+				Color FadeColor = gameObject.GetComponent<Renderer>().material.color;
+				FadeColor.a = gameObject.GetComponent<Renderer>().material.color.a + fadeSpeed * Time.deltaTime;
+				gameObject.GetComponent<Renderer>().material.color = FadeColor;
+				yield return null;
+			}
+		}
 	}
 }
