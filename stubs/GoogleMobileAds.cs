@@ -1,5 +1,6 @@
 // Stand-in for AdMob (GoogleMobileAds.Api): a banner that loads on the next frame when the machine
-// counts as online (the WWW address is set) and fails to load when not. Show and Hide print its state.
+// counts as online (the WWW address is set) and fails to load when not. Show, Hide and Destroy print
+// its state; a destroyed banner raises no more events.
 using System;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -24,8 +25,12 @@ namespace GoogleMobileAds.Api
 
         public BannerView(string adUnitId, AdSize adSize, AdPosition position) { }
 
+        bool destroyed;
+
         public void LoadAd(AdRequest request) => Engine.later.Add(() =>
         {
+            if (destroyed)
+                return;
             if (string.IsNullOrEmpty(UnityWebRequest.address))
                 OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = "Network error" });
             else
@@ -37,5 +42,11 @@ namespace GoogleMobileAds.Api
 
         public void Show() => Debug.Log("Banner shown");
         public void Hide() => Debug.Log("Banner hidden");
+
+        public void Destroy()
+        {
+            destroyed = true;
+            Debug.Log("Banner destroyed");
+        }
     }
 }

@@ -369,7 +369,7 @@ namespace UnityEngine
     }
 
     /// <summary>Done before the coroutine that yields it resumes.</summary>
-    public class WWW
+    public class WWW : IDisposable
     {
         readonly UnityWebRequest request;
 
@@ -380,6 +380,9 @@ namespace UnityEngine
         }
 
         public string error => request.error;
+
+        /// <summary>The request is done and its client closed already, so nothing is held.</summary>
+        public void Dispose() { }
     }
 }
 

@@ -315,6 +315,7 @@ public class MainMenu5 : MonoBehaviour
         yield return ChkConnection;
         if(string.IsNullOrEmpty(ChkConnection.error) && !UnityEngine.Advertisements.Advertisement.isInitialized)
             InitializeTheAds();
+        ChkConnection.Dispose();
     }
     
     /// <summary>

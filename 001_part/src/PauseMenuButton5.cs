@@ -90,6 +90,7 @@ public class PauseMenuButton5 : MonoBehaviour {
             yield return ChkConnection;
             if(string.IsNullOrEmpty(ChkConnection.error) && !UnityEngine.Advertisements.Advertisement.isInitialized)
                 InitializeTheAds();
+            ChkConnection.Dispose();
         }
     
         private void InitializeTheAds () => UnityEngine.Advertisements.Advertisement.Initialize(AndroidGameID ,true);

@@ -6,7 +6,7 @@ using UnityEngine.SceneManagement;
 public class AdController : MonoBehaviour
 {
     /// <summary>
-    /// Static and shared, so each RequestBanner call replaces the banner this points to.
+    /// Static and shared, so each RequestBanner call destroys the banner this points to and replaces it.
     /// </summary>
     public static BannerView bannerView;
     private bool firstload = true;
@@ -61,6 +61,8 @@ public class AdController : MonoBehaviour
     public void RequestBanner()
     {
         string adUnitId = "YOUR_BANNER_AD_UNIT_ID";
+        if (bannerView != null)
+            bannerView.Destroy();
         bannerView = new BannerView(adUnitId, AdSize.Banner, AdPosition.Top);
         // Load the banner with the request.
         bannerView.LoadAd(new AdRequest.Builder().Build());
