@@ -7,18 +7,12 @@ using System.Collections;
 /// </summary>
 public class Fadein : MonoBehaviour 
 {
-	private float fadeSpeed;
-
-	public Fadein()
-	{
-		fadeSpeed = 0.3f;
-	}
+	private float fadeSpeed = 0.3f;
 
     void OnEnable()
     {
-	    float ChgAlpha = 0.598f;
 	    Color StartColor = gameObject.GetComponent<Renderer>().material.color;
-	    StartColor.a = ChgAlpha;
+	    StartColor.a = 0.598f;
 	    gameObject.GetComponent<Renderer>().material.color = StartColor;
 	    StartCoroutine(FadeToClear());
     }
