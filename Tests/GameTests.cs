@@ -1,4 +1,4 @@
-// One test for each job of shared/JOBS.md, played through the example's scenes. The engine
+// One test for each thing the game does, played through the example's scenes. The engine
 // stand-in's state is static, so the tests run one at a time.
 using System;
 using System.IO;
@@ -14,7 +14,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public class JobTests
+public class GameTests
 {
     readonly StringWriter output = new();
 
@@ -32,7 +32,7 @@ public class JobTests
         return address;
     });
 
-    public JobTests()
+    public GameTests()
     {
         Console.SetOut(output);
         PlayerPrefs.path = Path.GetTempFileName();
